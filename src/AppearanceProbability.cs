@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Cyvezo.InfiniteRunner
+{
+    /// <summary>
+    /// Empty abstract base; subclasses are attached as components and found by type.
+    /// </summary>
+    public abstract class AppearanceProbability:MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Cyvezo.InfiniteRunner
+{
+    public interface IAudioManager
+    {
+        void PlayBGM(bool play);
+    }
+}
