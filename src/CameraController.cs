@@ -187,7 +187,7 @@ namespace Cyvezo.InfiniteRunner
                     cameraInPlace = false;
                     // Each frame moves at most moveSpeed units, so the transition speed depends on
                     // frame rate.
-                    mTrans.position = Vector3.MoveTowards(mTrans.TransformPoint(new Vector3(0, 0, -50f)), position, moveSpeed);
+                    mTrans.position = Vector3.MoveTowards(mTrans.position, position, moveSpeed);
                 }
                 //检查角度
                 if (Quaternion.Angle(mTrans.rotation, targetRotation) > 0.01f)

@@ -1,5 +1,4 @@
 using Cyvezo.Common.ObjectPool;
-using Cyvezo.InfiniteRunner.Enums;
 using System;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Cyvezo.InfiniteRunner.Random;
 using System.Linq;
 
 namespace Cyvezo.InfiniteRunner

@@ -43,6 +43,12 @@ namespace Cyvezo.InfiniteRunner
             }
         }
 
+        protected override bool onTriggerEnter(Collider playerCollider, CollidableTrigger trigger, Vector3 contactPosition)
+        {
+            // The group is never hit itself; its power-ups are.
+            return false;
+        }
+
         protected override void _resetWhenPresetPlatformReset()
         {
             base._resetWhenPresetPlatformReset();

@@ -7,7 +7,7 @@ namespace Cyvezo.InfiniteRunner
     /// Spins around Y by rotationSpeed degrees each Update once rotationDelay has passed; with a
     /// speed of zero it never starts.
     /// </summary>
-    public class RotationCollidableObject : CollidableObject
+    public abstract class RotationCollidableObject : CollidableObject
     {
         /// <summary>
         /// 转速

@@ -1,7 +1,5 @@
-using Cyvezo.Common.Maths;
 using Cyvezo.Common.ObjectPool;
 using UnityEngine;
-using Cyvezo.InfiniteRunner.Enums;
 using System.Collections.Generic;
 
 namespace Cyvezo.InfiniteRunner

@@ -1,4 +1,4 @@
-using Cyvezo.Common.CameraShake;
+using static Cyvezo.Common.CameraShake;
 using UnityEngine;
 
 namespace Cyvezo.InfiniteRunner.Player

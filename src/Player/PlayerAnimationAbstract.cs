@@ -1,5 +1,3 @@
-using Common.Animation;
-using Common.Interpolation;
 using Cyvezo.Common;
 using UnityEngine;
 

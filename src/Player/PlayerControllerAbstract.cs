@@ -1,4 +1,3 @@
-using Common.Interpolation;
 using Cyvezo.Common;
 using Cyvezo.Common.Utilities;
 using Cyvezo.InfiniteRunner.DAO;

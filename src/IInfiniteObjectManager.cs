@@ -1,0 +1,6 @@
+namespace Cyvezo.InfiniteRunner
+{
+    public interface IInfiniteObjectManager
+    {
+    }
+}
