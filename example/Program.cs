@@ -84,7 +84,13 @@ namespace Example
                 Console.WriteLine("no revive left");
                 return;
             }
+            bool wasActive = game.IsActive;
             game.Revive();
+            if (wasActive || !game.IsActive)
+            {
+                Console.WriteLine("no failed run to revive");
+                return;
+            }
             SceneManager.GetInstance().GeneratorDieScene();
         }
 

@@ -317,6 +317,9 @@ namespace Cyvezo.InfiniteRunner
         /// <param name="z"></param>
         public void ResetZ(float z)
         {
+            Vector3 position = mTrans.position;
+            position.z = z;
+            mTrans.position = position;
         }
 
 

@@ -98,8 +98,7 @@ namespace Cyvezo.InfiniteRunner
             localPos.z = -mStartPosition.x * Mathf.Sin(radAngles) + mStartPosition.z * Mathf.Cos(radAngles);
             localPos += position;
 
-            // Position is set straight from the argument; localPos does not affect placement.
-            mTrans.position = position;
+            mTrans.position = localPos;
             mTrans.rotation = mStartRotation;
             // Yaw is applied in world space on top of the prefab's start rotation.
             mTrans.Rotate(0, rY, 0, Space.World);

@@ -42,6 +42,28 @@ namespace Cyvezo.InfiniteRunner
 
         private void OnClick()
         {
+            IGame game = IREntry.Instance.GameManager.CurrentGame;
+            switch (clickType)
+            {
+                case GUIClickType.StartGame:
+                    game.StartGame(false);
+                    break;
+                case GUIClickType.Restart:
+                    game.RestartGame();
+                    break;
+                case GUIClickType.MainMenu:
+                    game.GameOver(false);
+                    break;
+                case GUIClickType.MainMenuRestart:
+                    game.Reset();
+                    break;
+                case GUIClickType.Pause:
+                    game.Pause(true);
+                    break;
+                case GUIClickType.Resume:
+                    game.Pause(false);
+                    break;
+            }
         }
     }
 }

@@ -64,12 +64,12 @@ namespace Cyvezo.InfiniteRunner
                 mGame.DAO.AddDistance(moveDistance);
                 tempDistance += moveDistance;
                 // Distance builds up until it passes 1. Then its whole part is added as score and
-                // the rest is dropped. For example, 0.6 + 0.6 = 1.2 adds 1 and resets to 0, so 0.2
-                // is lost.
+                // the rest is kept. For example, 0.6 + 0.6 = 1.2 adds 1 and keeps 0.2.
                 if (tempDistance > 1)
                 {
-                    mGame.Service.AddCollected(PowerUpOperateType.ScroeAddtion, Mathf.FloorToInt(tempDistance));
-                    tempDistance = 0;
+                    int meters = Mathf.FloorToInt(tempDistance);
+                    mGame.Service.AddCollected(PowerUpOperateType.ScroeAddtion, meters);
+                    tempDistance -= meters;
                 }
             }
         }

@@ -53,10 +53,6 @@ namespace Cyvezo.InfiniteRunner
             float value = 0;
             float level = speed / normalMoveSpeed;
 
-            // The computed ratio is overwritten, so the blend value is always the same whatever
-            // speed is passed.
-            level = 1.6f;
-
             if (level < minRunSpeedInBlendTree)
             {
                 Debug.LogError("当前跑步的速度因子小于在Animator的RunBlendTree中设置的最小值，请调整在PlayerController中的ForwardSpeeds或者调整Animator中的值");

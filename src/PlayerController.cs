@@ -982,7 +982,7 @@ namespace Cyvezo.InfiniteRunner
             updateTargetPosition(mTargetRot.eulerAngles.y);
 
             triggerStrafe(left);
-            DispatchGuideEvent(left ? PlayerGuideEvent.Run_Left : PlayerGuideEvent.Run_Right);
+            DispatchGuideEvent(left ? PlayerGuideEvent.Run_Right : PlayerGuideEvent.Run_Left);
 
         }
 

@@ -124,3 +124,21 @@ namespace Tests
         }
     }
 }
+
+namespace Tests
+{
+    /// <summary>
+    /// Records what the controller reports to its reaction proxies.
+    /// </summary>
+    public class RecordingProxy : IPlayerControllerReactionProxy
+    {
+        public List<string> Calls = new List<string>();
+
+        public void OnDie(PlayerDeathEventArgs deathArgs) { Calls.Add("die"); }
+        public void OnReset() { Calls.Add("reset"); }
+        public void OnJump() { Calls.Add("jump"); }
+        public void OnSlide() { Calls.Add("slide"); }
+        public void OnStrafe(bool isRight) { Calls.Add(isRight ? "right" : "left"); }
+        public void OnLanded(float gravitySpeed) { Calls.Add("landed"); }
+    }
+}

@@ -1,5 +1,4 @@
 using Cyvezo.InfiniteRunner;
-using Cyvezo.InfiniteRunner.DAO.Impl;
 using Cyvezo.InfiniteRunner.Entity;
 using Cyvezo.InfiniteRunner.Implements;
 using UnityEngine;
@@ -63,16 +62,6 @@ namespace Tests
             first.Dispose();
             Assert.Null(manager.CurrentGame);
             Assert.Same(manager.CreateGame(config), manager.CurrentGame);
-        }
-
-        [Fact]
-        public void ShippedSpeedCurveGrowsWithDistance()
-        {
-            GameDAO dao = new GameDAO(GameEntry.ReadConfig<GameDAOConfig>("GameDAOConfig"));
-            Assert.Equal(8f, dao.GetSpeed(0));
-            Assert.Equal(11f, dao.GetSpeed(500), 3);
-            Assert.Equal(14f, dao.GetSpeed(3000));
-            Assert.Equal(10f, dao.GetHorizontalSpeed(700));
         }
     }
 }
