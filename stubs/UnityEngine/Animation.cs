@@ -9,9 +9,7 @@ namespace UnityEngine
     {
         Default = 0,
         Once = 1,
-        Clamp = 1,
         Loop = 2,
-        PingPong = 4,
         ClampForever = 8,
     }
 
@@ -25,18 +23,16 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length { get; set; }
-        public WrapMode wrapMode { get; set; }
     }
 
     /// <summary>
     /// One clip on an Animation component. While enabled (playing) its time runs on by deltaTime * speed; Once
-    /// (also reached through Default: the clip's mode, then the component's) stops it at the end of the clip.
-    /// A copy made by Instantiate keeps name and clip only, as Unity's copy does.
+    /// (or Default) stops it at the end of the clip. A copy made by Instantiate keeps name and clip only, as
+    /// Unity's copy does.
     /// </summary>
     [Serializable]
     public sealed class AnimationState
     {
-        internal Animation mOwner;
         private string mName = "";
         private AnimationClip mClip;
         [NonSerialized] internal float mFadeSpeed;
@@ -45,15 +41,13 @@ namespace UnityEngine
         {
         }
 
-        internal AnimationState(Animation owner, AnimationClip clip, string name)
+        internal AnimationState(AnimationClip clip, string name)
         {
-            mOwner = owner;
             mClip = clip;
             mName = name;
         }
 
         public string name { get => mName; set => mName = value; }
-        public AnimationClip clip => mClip;
         public float length => mClip != null ? mClip.length : 0f;
         [field: NonSerialized] public float speed { get; set; } = 1f;
         [field: NonSerialized] public int layer { get; set; }
@@ -91,9 +85,7 @@ namespace UnityEngine
                 mFadeSpeed = weight == 1f && mFadeSpeed > 0f ? 0f : mFadeSpeed;
             }
             time += deltaTime * speed;
-            WrapMode mode = wrapMode != WrapMode.Default ? wrapMode : mClip.wrapMode;
-            mode = mode != WrapMode.Default ? mode : mOwner.wrapMode;
-            if ((mode == WrapMode.Once || mode == WrapMode.Default) && time >= length)
+            if ((wrapMode == WrapMode.Once || wrapMode == WrapMode.Default) && time >= length)
             {
                 Stop();
             }
@@ -104,34 +96,12 @@ namespace UnityEngine
     public class Animation : Behaviour, IEnumerable
     {
         private List<AnimationState> mStates = new List<AnimationState>();
-        private AnimationClip mClip;
-
-        public bool playAutomatically { get; set; } = true;
-        public WrapMode wrapMode { get; set; }
 
         /// <summary>The state with that name, or null.</summary>
         public AnimationState this[string name] => mStates.Find(s => s.name == name);
-        public bool isPlaying => mStates.Exists(s => s.enabled);
         public bool IsPlaying(string name) => this[name]?.enabled == true;
-        public AnimationClip GetClip(string name) => this[name]?.clip;
-        public bool Play() => mClip != null && Play(mClip.name);
-        public void Stop() => mStates.ForEach(s => s.Stop());
         public void Stop(string name) => this[name]?.Stop();
         public IEnumerator GetEnumerator() => mStates.ToArray().GetEnumerator();
-
-        /// <summary>The default clip; setting it also adds a state for it when missing.</summary>
-        public AnimationClip clip
-        {
-            get => mClip;
-            set
-            {
-                mClip = value;
-                if (value != null && this[value.name] == null)
-                {
-                    AddClip(value, value.name);
-                }
-            }
-        }
 
         public void AddClip(AnimationClip clip, string newName)
         {
@@ -141,7 +111,7 @@ namespace UnityEngine
                 return;
             }
             mStates.RemoveAll(s => s.name == newName);
-            mStates.Add(new AnimationState(this, clip, newName));
+            mStates.Add(new AnimationState(clip, newName));
         }
 
         public void Rewind(string name)
@@ -205,14 +175,6 @@ namespace UnityEngine
             return state;
         }
 
-        internal override void OnLiveChanged(bool live)
-        {
-            if (live && playAutomatically)
-            {
-                Play();
-            }
-        }
-
         internal override bool Ticks => true;
 
         internal override void Tick()
@@ -229,7 +191,6 @@ namespace UnityEngine
         internal string mName;
 
         public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
 
         /// <summary>True for the state's name or its "Base Layer." path.</summary>
         public bool IsName(string name) => name == mName || name == "Base Layer." + mName;
@@ -253,11 +214,6 @@ namespace UnityEngine
         /// <summary>The trigger is used up at once by switching to the state of that name.</summary>
         public void SetTrigger(string name) => Play(name);
 
-        /// <summary>Triggers are used up at once, so there is nothing to reset.</summary>
-        public void ResetTrigger(string name)
-        {
-        }
-
         public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity)
             => Play(stateName, layer, normalizedTime);
 
@@ -269,7 +225,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { mName = mState, normalizedTime = mStateTime / StateLength, length = StateLength };
+            return new AnimatorStateInfo { mName = mState, normalizedTime = mStateTime / StateLength };
         }
 
         internal override bool Ticks => true;
@@ -295,7 +251,7 @@ namespace UnityEngine
 
     /// <summary>
     /// Keys with tangents, evaluated as Unity does: a cubic Hermite between neighbouring keys (a straight line
-    /// when the tangents equal the slope, as Linear makes them), clamped before the first and after the last key.
+    /// when the tangents equal the slope), clamped before the first and after the last key.
     /// </summary>
     [Serializable]
     public class AnimationCurve
@@ -338,12 +294,6 @@ namespace UnityEngine
             float t = (time - a.time) / dt, t2 = t * t, t3 = t2 * t;
             return (2f * t3 - 3f * t2 + 1f) * a.value + (t3 - 2f * t2 + t) * a.outTangent * dt
                 + (-2f * t3 + 3f * t2) * b.value + (t3 - t2) * b.inTangent * dt;
-        }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float slope = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
         }
     }
 }

@@ -39,7 +39,6 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !IsNull(o);
         public override bool Equals(object other) => other == null ? mDestroyed : other is Object o && this == o;
         public override int GetHashCode() => mInstanceId;
         public override string ToString() => name + " (" + GetType().FullName + ")";
@@ -87,17 +86,8 @@ namespace UnityEngine
         [NonSerialized] private readonly Transform mTransform;
         private int mLayer;
 
-        public GameObject() : this("New Game Object", true)
-        {
-        }
-
         public GameObject(string name) : this(name, true)
         {
-        }
-
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            Array.ForEach(components, t => AddComponent(t));
         }
 
         /// <summary>A clone under construction starts inactive in the hierarchy, so nothing wakes early.</summary>
@@ -196,12 +186,10 @@ namespace UnityEngine
             }
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                Type needed = req.m_Type0;
+                if (needed != null && !needed.IsAbstract && GetComponent(needed) == null)
                 {
-                    if (needed != null && !needed.IsAbstract && GetComponent(needed) == null)
-                    {
-                        AddComponent(needed);
-                    }
+                    AddComponent(needed);
                 }
             }
             var c = (Component)Activator.CreateInstance(type, true);
@@ -217,7 +205,6 @@ namespace UnityEngine
         }
 
         public Component GetComponent(Type type) => mComponents.Find(type.IsInstanceOfType);
-        public Component[] GetComponents(Type type) => mComponents.FindAll(type.IsInstanceOfType).ToArray();
 
         public T GetComponent<T>()
         {
@@ -282,32 +269,16 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, object value) => BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-
         /// <summary>Calls methodName on every MonoBehaviour of this object, disabled ones too (inactive objects get nothing).</summary>
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
-            if (!Deliver(methodName, value, false) && options == SendMessageOptions.RequireReceiver)
+            if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!", this);
             }
         }
 
-        /// <summary>As SendMessage, on this object and all its children.</summary>
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-        {
-            if (!Deliver(methodName, value, true) && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!", this);
-            }
-        }
-
-        private bool Deliver(string methodName, object value, bool children)
+        private bool Deliver(string methodName, object value)
         {
             bool received = false;
             if (mActiveInHierarchy)
@@ -315,10 +286,6 @@ namespace UnityEngine
                 foreach (Component c in mComponents.ToArray())
                 {
                     received |= c is MonoBehaviour mb && !mb.mDestroyed && Messages.Send(mb, methodName, value, value != null);
-                }
-                foreach (Transform child in children ? mTransform.mChildren.ToArray() : new Transform[0])
-                {
-                    received |= child.mGameObject.Deliver(methodName, value, true);
                 }
             }
             return received;
@@ -368,20 +335,10 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => mGameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => mGameObject.GetComponent(type);
         public T[] GetComponents<T>() => mGameObject.GetComponents<T>();
-        public Component[] GetComponents(Type type) => mGameObject.GetComponents(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => mGameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => mGameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => mGameObject.GetComponentInParent<T>(includeInactive);
-        public void SendMessage(string methodName) => mGameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => mGameObject.SendMessage(methodName, value);
-        public void SendMessage(string methodName, SendMessageOptions options) => mGameObject.SendMessage(methodName, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => mGameObject.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName) => mGameObject.BroadcastMessage(methodName);
-        public void BroadcastMessage(string methodName, object value) => mGameObject.BroadcastMessage(methodName, value);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => mGameObject.BroadcastMessage(methodName, options);
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options) => mGameObject.BroadcastMessage(methodName, value, options);
 
         /// <summary>Awake, once, when the object is first active in the hierarchy.</summary>
         internal void Wake()
@@ -473,9 +430,7 @@ namespace UnityEngine
 
         internal override void OnLiveChanged(bool live) => Messages.Send(this, live ? "OnEnable" : "OnDisable");
 
-        public static void print(object message) => Debug.Log(message);
         public Coroutine StartCoroutine(IEnumerator routine) => Begin(routine ?? throw new NullReferenceException("routine"), null);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
 
         /// <summary>Finds the coroutine method by name (it may be private or in a base class).</summary>
         public Coroutine StartCoroutine(string methodName, object value)
@@ -502,7 +457,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(IEnumerator routine) => UnityHost.StopCoroutines(null, this, co => co.mRoutine == routine);
         public void StopCoroutine(Coroutine routine) => UnityHost.StopCoroutines(null, this, co => co == routine);
 
         /// <summary>Stops the coroutines this behaviour started by that method name.</summary>
@@ -581,12 +535,8 @@ namespace UnityEngine
         public Vector3 localPosition { get => mLocalPosition; set => mLocalPosition = value; }
         public Quaternion localRotation { get => mLocalRotation; set => mLocalRotation = value.normalized; }
         public Vector3 localScale { get => mLocalScale; set => mLocalScale = value; }
-        public Vector3 localEulerAngles { get => mLocalRotation.eulerAngles; set => mLocalRotation = Quaternion.Euler(value); }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
-        public int childCount => mChildren.Count;
-        public Transform GetChild(int index) => mChildren[index];
 
         public Vector3 position
         {
@@ -615,10 +565,6 @@ namespace UnityEngine
             get => mParent;
             set => SetParent(value, true);
         }
-
-        public Transform root => mParent != null ? mParent.root : this;
-
-        public void SetParent(Transform parent) => SetParent(parent, true);
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {
@@ -684,7 +630,6 @@ namespace UnityEngine
 
         public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo = Space.Self) => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) => Turn(Quaternion.Euler(eulers), relativeTo);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) => Turn(Quaternion.AngleAxis(angle, axis), relativeTo);
 
         private void Turn(Quaternion turn, Space relativeTo)
         {

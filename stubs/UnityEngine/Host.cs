@@ -23,7 +23,6 @@ namespace UnityEngine
 
     public sealed class AsyncOperation : YieldInstruction
     {
-        public bool isDone => true;
     }
 
     /// <summary>A running coroutine: its routine, its owner and what it waits for.</summary>
@@ -129,7 +128,6 @@ namespace UnityEngine
         internal static int mFrame;
         internal static bool mEndOfFrameDone = true;
         internal static double mTime;
-        internal static double mRealtime;
 
         /// <summary>NOT Unity API. When false, Debug output is not written to the console (logMessageReceived still fires).</summary>
         public static bool LogToConsole = true;
@@ -176,8 +174,8 @@ namespace UnityEngine
         /// NOT Unity API. Runs one frame: Start for behaviours not yet started, FixedUpdate (once, with this delta),
         /// trigger checks, Update (preceded by Start for behaviours enabled meanwhile), coroutines waiting on null or
         /// WaitForSeconds, animation and audio, LateUpdate, coroutines waiting on WaitForEndOfFrame, then pending
-        /// Destroy calls. Time.deltaTime is deltaTime scaled by Time.timeScale; unscaled time and
-        /// realtimeSinceStartup advance by deltaTime. With a time scale of 0 there is no FixedUpdate or trigger check.
+        /// Destroy calls. Time.deltaTime and Time.unscaledDeltaTime are deltaTime. With a deltaTime of 0 there is no
+        /// FixedUpdate or trigger check.
         /// </summary>
         public static void Step(float deltaTime)
         {
@@ -185,7 +183,6 @@ namespace UnityEngine
             mEndOfFrameDone = false;
             Time.SetFrame(deltaTime);
             mTime += Time.deltaTime;
-            mRealtime += deltaTime;
             Input.BeginFrame();
             Compact();
 
@@ -256,11 +253,8 @@ namespace UnityEngine
             mCoroutines.RemoveAll(co => co.mDone);
         }
 
-        /// <summary>NOT Unity API. Input.GetKeyDown is true for the key during the next Step; GetKey until ReleaseKey.</summary>
+        /// <summary>NOT Unity API. Input.GetKeyDown is true for the key during the next Step.</summary>
         public static void PressKey(KeyCode key) => Input.Press(key);
-
-        /// <summary>NOT Unity API. Input.GetKeyUp is true for the key during the next Step.</summary>
-        public static void ReleaseKey(KeyCode key) => Input.Release(key);
 
         /// <summary>NOT Unity API. Names a layer as the project's tag manager would (index 3, 6, 7 or 8 to 31).</summary>
         public static void DefineLayer(int index, string name) => LayerMask.Define(index, name);
@@ -282,7 +276,7 @@ namespace UnityEngine
 
         /// <summary>
         /// NOT Unity API. Destroys every object now (OnDisable and OnDestroy are called), drops coroutines, pending
-        /// destroys, trigger contacts and keys, and resets Time to zero (timeScale to 1). Layers, the platform
+        /// destroys, trigger contacts and keys, and resets Time to zero. Layers, the platform
         /// and PlayerPrefs are kept.
         /// </summary>
         public static void ClearScene()
@@ -308,7 +302,7 @@ namespace UnityEngine
             Input.Clear();
             mFrame = 0;
             mEndOfFrameDone = true;
-            mTime = mRealtime = 0;
+            mTime = 0;
             Time.Reset();
         }
     }

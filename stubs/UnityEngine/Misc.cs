@@ -7,48 +7,29 @@ namespace UnityEngine
     /// <summary>Frame times; the host advances them in UnityHost.Step.</summary>
     public static class Time
     {
-        private static float mTimeScale = 1f;
-
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time => (float)UnityHost.mTime;
-        public static float unscaledTime => (float)UnityHost.mRealtime;
-        public static float realtimeSinceStartup => (float)UnityHost.mRealtime;
-        public static int frameCount => UnityHost.mFrame;
-
-        /// <summary>FixedUpdate runs once per frame here (with deltaTime), so this is only the configured value.</summary>
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-
-        public static float timeScale
-        {
-            get => mTimeScale;
-            set => mTimeScale = value >= 0f ? value : throw new ArgumentException("Time.timeScale can't be negative");
-        }
 
         internal static void SetFrame(float unscaled)
         {
             unscaledDeltaTime = unscaled;
-            deltaTime = unscaled * mTimeScale;
+            deltaTime = unscaled;
         }
 
         internal static void Reset()
         {
             deltaTime = unscaledDeltaTime = 0f;
-            mTimeScale = 1f;
         }
     }
 
-    /// <summary>Draws from System.Random; InitState gives a repeatable sequence.</summary>
+    /// <summary>Draws from System.Random.</summary>
     public static class Random
     {
         private static System.Random mRandom = new System.Random();
 
-        public static void InitState(int seed) => mRandom = new System.Random(seed);
         public static float value => (float)mRandom.NextDouble();
         public static float Range(float min, float max) => min + (max - min) * value;
-
-        /// <summary>From min up to but not including max.</summary>
-        public static int Range(int min, int max) => max > min ? mRandom.Next(min, max) : min;
     }
 
     public enum LogType
@@ -69,10 +50,6 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) => Write(LogType.Warning, message, "");
         public static void LogError(object message) => Write(LogType.Error, message, "");
         public static void LogError(object message, Object context) => Write(LogType.Error, message, "");
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args), "");
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args), "");
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args), "");
-        public static void LogException(Exception exception) => LogException(exception, null);
 
         public static void LogException(Exception exception, Object context)
         {
@@ -92,15 +69,10 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
         WindowsPlayer = 2,
         WindowsWebPlayer = 5,
         WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
         LinuxPlayer = 13,
-        LinuxEditor = 16,
     }
 
     public static class Application
@@ -128,81 +100,52 @@ namespace UnityEngine
         private static readonly Dictionary<string, object> mValues = new Dictionary<string, object>();
 
         public static void SetInt(string key, int value) => mValues[key] = value;
-        public static void SetFloat(string key, float value) => mValues[key] = value;
-        public static void SetString(string key, string value) => mValues[key] = value;
         public static int GetInt(string key, int defaultValue = 0) => mValues.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => mValues.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => mValues.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-        public static bool HasKey(string key) => mValues.ContainsKey(key);
-        public static void DeleteKey(string key) => mValues.Remove(key);
         public static void DeleteAll() => mValues.Clear();
-
-        /// <summary>Nothing to write: the values live in memory.</summary>
-        public static void Save()
-        {
-        }
     }
 
     public enum KeyCode
     {
-        None = 0,
         Return = 13,
-        Escape = 27,
-        Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        M = 109,
+        N = 110,
+        P = 112,
+        R = 114,
+        S = 115,
         UpArrow = 273,
         DownArrow = 274,
         RightArrow = 275,
         LeftArrow = 276,
-        Mouse0 = 323,
     }
 
-    /// <summary>Keys are pressed and released by the host (UnityHost.PressKey / ReleaseKey).</summary>
+    /// <summary>Keys are pressed by the host (UnityHost.PressKey).</summary>
     public static class Input
     {
-        private static readonly HashSet<KeyCode> mHeld = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> mPressed = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> mReleased = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> mDown = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> mUp = new HashSet<KeyCode>();
 
-        public static bool GetKey(KeyCode key) => mHeld.Contains(key) || mDown.Contains(key);
         public static bool GetKeyDown(KeyCode key) => mDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => mUp.Contains(key);
 
         internal static void Press(KeyCode key)
         {
-            mHeld.Add(key);
             mPressed.Add(key);
         }
 
-        internal static void Release(KeyCode key)
-        {
-            mHeld.Remove(key);
-            mReleased.Add(key);
-        }
-
-        /// <summary>Presses and releases since the last frame show up as down and up during this frame.</summary>
+        /// <summary>Presses since the last frame show up as down during this frame.</summary>
         internal static void BeginFrame()
         {
             mDown.UnionWith(mPressed);
-            mUp.UnionWith(mReleased);
             mPressed.Clear();
-            mReleased.Clear();
         }
 
         internal static void EndFrame()
         {
             mDown.Clear();
-            mUp.Clear();
         }
 
         internal static void Clear()
         {
-            mHeld.Clear();
             mPressed.Clear();
-            mReleased.Clear();
             EndFrame();
         }
     }
@@ -212,10 +155,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
     }
 
-    public class MeshRenderer : Renderer
-    {
-    }
-
     public class SkinnedMeshRenderer : Renderer
     {
         public Transform[] bones { get; set; } = new Transform[0];
@@ -223,7 +162,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView { get; set; } = 60f;
     }
 
     /// <summary>A sound asset. NOT Unity API: the host creates it with new and sets name and length (seconds).</summary>
@@ -233,11 +171,10 @@ namespace UnityEngine
         public bool isReadyToPlay => true;
     }
 
-    /// <summary>Plays no sound; reports what Unity would (isPlaying, time) as unscaled time passes.</summary>
+    /// <summary>Plays no sound; reports what Unity would (isPlaying) as unscaled time passes.</summary>
     public class AudioSource : Behaviour
     {
         [NonSerialized] private bool mPlaying;
-        [NonSerialized] private bool mPaused;
         [NonSerialized] private float mTime;
 
         public AudioClip clip { get; set; }
@@ -245,40 +182,20 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public int priority { get; set; } = 128;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public bool isPlaying => mPlaying;
-        public float time { get => mTime; set => mTime = value; }
 
         /// <summary>Plays the clip from the start (nothing without a clip).</summary>
         public void Play()
         {
             mPlaying = clip != null;
-            mPaused = false;
             mTime = 0f;
         }
 
         public void Stop()
         {
-            mPlaying = mPaused = false;
-            mTime = 0f;
-        }
-
-        public void Pause()
-        {
-            mPaused |= mPlaying;
             mPlaying = false;
-        }
-
-        public void UnPause()
-        {
-            mPlaying |= mPaused;
-            mPaused = false;
-        }
-
-        /// <summary>A one-shot does not change clip, time or isPlaying.</summary>
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
+            mTime = 0f;
         }
 
         /// <summary>Enabling plays when playOnAwake is set; disabling stops.</summary>
@@ -331,8 +248,9 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) => this.header = header;
+        public HeaderAttribute(string header)
+        {
+        }
     }
 
     /// <summary>AddComponent adds the listed components first when they are missing, as in Unity.</summary>
@@ -340,14 +258,10 @@ namespace UnityEngine
     public sealed class RequireComponent : Attribute
     {
         public Type m_Type0;
-        public Type m_Type1;
-        public Type m_Type2;
 
-        public RequireComponent(Type requiredComponent, Type requiredComponent2 = null, Type requiredComponent3 = null)
+        public RequireComponent(Type requiredComponent)
         {
             m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
         }
     }
 }

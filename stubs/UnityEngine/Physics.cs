@@ -12,13 +12,7 @@ namespace UnityEngine
             null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
             null, null, null, null, null, null, null, null };
 
-        private int mMask;
-
-        public int value { get => mMask; set => mMask = value; }
-        public static implicit operator int(LayerMask mask) => mask.mMask;
-        public static implicit operator LayerMask(int mask) => new LayerMask { mMask = mask };
         public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(mLayers, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? mLayers[layer] ?? "" : "";
 
         internal static void Define(int index, string name)
         {
@@ -47,7 +41,6 @@ namespace UnityEngine
     /// </summary>
     public abstract class Collider : Component
     {
-        public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
 
         /// <summary>Rigidbody on this object or the nearest ancestor.</summary>
@@ -56,7 +49,7 @@ namespace UnityEngine
         /// <summary>Centre and half size of the shape in local space.</summary>
         internal abstract void LocalBox(out Vector3 center, out Vector3 extents);
 
-        internal bool IsLive => enabled && !mDestroyed && mGameObject.mActiveInHierarchy;
+        internal bool IsLive => !mDestroyed && mGameObject.mActiveInHierarchy;
 
         /// <summary>World box around the local shape box, its 8 corners taken through the transform.</summary>
         public Bounds bounds
@@ -92,63 +85,35 @@ namespace UnityEngine
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
 
-        /// <summary>Axis of the capsule: 0 = x, 1 = y, 2 = z.</summary>
-        public int direction { get; set; } = 1;
-
         internal override void LocalBox(out Vector3 c, out Vector3 e)
         {
             c = center;
             e = Vector3.one * radius;
-            e[direction] = Math.Max(radius, height * 0.5f);
+            e.y = Math.Max(radius, height * 0.5f);
         }
     }
 
     public enum ForceMode
     {
         Force = 0,
-        Impulse = 1,
-        VelocityChange = 2,
-        Acceleration = 5,
     }
 
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0,
-        FreezePositionX = 2,
-        FreezePositionY = 4,
-        FreezePositionZ = 8,
-        FreezeRotationX = 16,
-        FreezeRotationY = 32,
-        FreezeRotationZ = 64,
-        FreezePosition = 14,
-        FreezeRotation = 112,
         FreezeAll = 126,
     }
 
-    /// <summary>Holds the body's settings and velocity; the stand-in does not move bodies.</summary>
+    /// <summary>Holds the body's settings; the stand-in does not move bodies.</summary>
     public class Rigidbody : Component
     {
-        public float mass { get; set; } = 1f;
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
         public RigidbodyConstraints constraints { get; set; }
-        [field: NonSerialized] public Vector3 velocity { get; set; }
 
-        /// <summary>Changes the velocity as the force would over one fixed step; no effect on kinematic bodies.</summary>
+        /// <summary>Bodies do not move here, so a force changes nothing.</summary>
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            if (isKinematic)
-            {
-                return;
-            }
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
-                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                default: velocity += force; break;
-            }
         }
     }
 
@@ -243,9 +208,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Finds the pairs of live colliders, at least one a trigger, whose boxes overlap (not two on the same object or
-        /// the same rigidbody). New pairs get OnTriggerEnter, pairs that stopped touching while both stayed live get
-        /// OnTriggerExit. Each side's message goes to the behaviours on its collider's object and, if elsewhere, on
-        /// its rigidbody's object.
+        /// the same rigidbody). New pairs get OnTriggerEnter. Each side's message goes to the behaviours on its collider's
+        /// object and, if elsewhere, on its rigidbody's object.
         /// </summary>
         internal static void CheckTriggers(ref HashSet<(Collider, Collider)> touching)
         {
@@ -270,14 +234,6 @@ namespace UnityEngine
                 {
                     Notify(pair.a, pair.b, "OnTriggerEnter");
                     Notify(pair.b, pair.a, "OnTriggerEnter");
-                }
-            }
-            foreach ((Collider a, Collider b) pair in touching)
-            {
-                if (!now.Contains(pair) && pair.a.IsLive && pair.b.IsLive)
-                {
-                    Notify(pair.a, pair.b, "OnTriggerExit");
-                    Notify(pair.b, pair.a, "OnTriggerExit");
                 }
             }
             touching = now;
