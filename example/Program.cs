@@ -29,12 +29,12 @@ namespace Example
             UnityHost.SetPlatform(RuntimePlatform.WindowsPlayer);
 
             SceneBuilder scene = SceneBuilder.Build();
-            addClickReceiver(scene.World, GUIClickType.Pause, KeyCode.P);
-            addClickReceiver(scene.World, GUIClickType.Resume, KeyCode.R);
-            addClickReceiver(scene.World, GUIClickType.Restart, KeyCode.Return);
-            addClickReceiver(scene.World, GUIClickType.MainMenu, KeyCode.M);
-            addClickReceiver(scene.World, GUIClickType.MainMenuRestart, KeyCode.N);
-            addClickReceiver(scene.World, GUIClickType.StartGame, KeyCode.S);
+            scene.AddClickReceiver(GUIClickType.Pause, KeyCode.P);
+            scene.AddClickReceiver(GUIClickType.Resume, KeyCode.R);
+            scene.AddClickReceiver(GUIClickType.Restart, KeyCode.Return);
+            scene.AddClickReceiver(GUIClickType.MainMenu, KeyCode.M);
+            scene.AddClickReceiver(GUIClickType.MainMenuRestart, KeyCode.N);
+            scene.AddClickReceiver(GUIClickType.StartGame, KeyCode.S);
             scene.World.SetActive(true);
             UnityHost.Step(FrameTime);
             watch(IREntry.Instance.GameManager.CurrentGame);
@@ -61,15 +61,6 @@ namespace Example
                     UnityHost.Step(FrameTime);
                 Console.WriteLine(Status());
             }
-        }
-
-        private static void addClickReceiver(GameObject world, GUIClickType type, KeyCode key)
-        {
-            GameObject go = new GameObject("GUI " + type);
-            go.transform.SetParent(world.transform, false);
-            GUIClickEventReceiver receiver = go.AddComponent<GUIClickEventReceiver>();
-            receiver.clickType = type;
-            receiver.keyTrigger = key;
         }
 
         /// <summary>

@@ -140,6 +140,18 @@ namespace Example
             Entry.difficultyConfig = difficulty;
         }
 
+        /// <summary>
+        /// A GUI key receiver in the scene; set the platform before World is activated, since its
+        /// Awake decides whether it listens.
+        /// </summary>
+        public GUIClickEventReceiver AddClickReceiver(GUIClickType type, KeyCode key)
+        {
+            GUIClickEventReceiver receiver = child(World, "GUI " + type, Vector3.zero).AddComponent<GUIClickEventReceiver>();
+            receiver.clickType = type;
+            receiver.keyTrigger = key;
+            return receiver;
+        }
+
         #region helpers
         private static GameObject child(GameObject parent, string name, Vector3 localPosition)
         {

@@ -131,10 +131,10 @@ namespace Tests
         public void GuiKeysDriveTheGameOnWindowsOnly()
         {
             Build();
-            GUIClickEventReceiver pause = receiver(GUIClickType.Pause, KeyCode.P);
-            receiver(GUIClickType.Resume, KeyCode.R);
-            receiver(GUIClickType.MainMenu, KeyCode.M);
-            receiver(GUIClickType.Restart, KeyCode.Return);
+            GUIClickEventReceiver pause = Scene.AddClickReceiver(GUIClickType.Pause, KeyCode.P);
+            Scene.AddClickReceiver(GUIClickType.Resume, KeyCode.R);
+            Scene.AddClickReceiver(GUIClickType.MainMenu, KeyCode.M);
+            Scene.AddClickReceiver(GUIClickType.Restart, KeyCode.Return);
             UnityHost.SetPlatform(RuntimePlatform.WindowsPlayer);
             Activate();
             UnityHost.SetPlatform(RuntimePlatform.LinuxPlayer);
@@ -153,16 +153,6 @@ namespace Tests
             Object.Instantiate(pause.gameObject).GetComponent<GUIClickEventReceiver>();
             Press(KeyCode.P);
             Assert.Equal(new[] { true, false, true }, pauses);
-        }
-
-        private GUIClickEventReceiver receiver(GUIClickType type, KeyCode key)
-        {
-            GameObject go = new GameObject(type.ToString());
-            go.transform.SetParent(Scene.World.transform, false);
-            GUIClickEventReceiver receiver = go.AddComponent<GUIClickEventReceiver>();
-            receiver.clickType = type;
-            receiver.keyTrigger = key;
-            return receiver;
         }
     }
 }
