@@ -64,8 +64,8 @@ namespace Example
         }
 
         /// <summary>
-        /// A revive as the game's UI would ask for it: the game revives the runner, then the
-        /// respawn section is laid under it.
+        /// A revive as the game's UI would ask for it: the game revives the runner and lays the
+        /// respawn section under it.
         /// </summary>
         private static void revive()
         {
@@ -78,11 +78,7 @@ namespace Example
             bool wasActive = game.IsActive;
             game.Revive();
             if (wasActive || !game.IsActive)
-            {
                 Console.WriteLine("no failed run to revive");
-                return;
-            }
-            SceneManager.GetInstance().GeneratorDieScene();
         }
 
         private static void watch(IGame game)

@@ -312,9 +312,7 @@ namespace Cyvezo.InfiniteRunner
         {
             if (mPaused)
             {
-                onPauseGame(false);
-                if (OnPauseGame != null)
-                    OnPauseGame(false);
+                Pause(false);
                 GameOver(false);
             }
             mGameFailed = false;

@@ -34,6 +34,8 @@ namespace Cyvezo.InfiniteRunner
         protected override void onReset()
         {
             base.onReset();
+            SceneManager.GetInstance().GameOver();
+            tempDistance = 0;
         }
 
         protected override void onReadyFromReset()

@@ -92,11 +92,15 @@ namespace Cyvezo.InfiniteRunner
         }
 
         /// <summary>
-        /// Clears the queues without deactivating their objects and resets Distance, so the next
-        /// run lays scenes from z = 0 again.
+        /// Puts the queued scenes and platforms away, clears the queues and resets Distance, so the
+        /// next run lays scenes from z = 0 again.
         /// </summary>
         public void GameOver()
         {
+            foreach (PlatformObject platform in PlatformQueue)
+                platform.Deactivate();
+            foreach (SceneObject scene in SceneQueue)
+                scene.Deactivate();
             Distance = 0;
             SceneQueue.Clear();
             CacheSceneQueue.Clear();

@@ -64,13 +64,13 @@ namespace Tests
             Assert.True(Game.Service.CanRevive);
 
             Game.Revive();
-            SceneManager.GetInstance().GeneratorDieScene();
             Assert.True(Game.IsActive);
             Assert.True(Player.enabled);
             Assert.Equal(1, Game.DAO.RevivedCount);
             Assert.False(Game.Service.CanRevive);
             Assert.True(PlayerPowerupManager.GetInstance().IsActive(PowerUpType.God));
             Assert.Equal(Player.Trans.position.z - 5, Scene.Cam.transform.position.z, 3);
+            Assert.True(Player.GetComponent<Animation>().IsPlaying("run"));
 
             float z = Player.Trans.position.z;
             Seconds(1);
@@ -111,6 +111,45 @@ namespace Tests
             Assert.True(Player.Trans.position.z > 0);
             Press(KeyCode.RightArrow);
             Assert.Equal(SlotPosition.Right, Player.TargetSlot);
+        }
+
+        /// <summary>
+        /// A restart lays the track anew: while running, after game over, far down the track and
+        /// from pause.
+        /// </summary>
+        [Fact]
+        public void RestartLaysTheTrackAgain()
+        {
+            Start();
+            RunIntro();
+            RunTo(50);
+            int coins = Game.DAO.Coin;
+            Assert.True(coins > 0);
+            Game.RestartGame();
+            while (Player.Trans.position.z < 50)
+            {
+                Frames(1);
+                Assert.True(Game.DAO.Score <= Game.DAO.FinishedDistance);
+            }
+            Assert.Equal(coins, Game.DAO.Coin);
+
+            Game.RestartGame();
+            RunTo(10);
+            Game.GameOver(false);
+            Game.RestartGame();
+            RunTo(50);
+            Assert.Equal(coins, Game.DAO.Coin);
+
+            RunTo(150);
+            Game.RestartGame();
+            Seconds(3);
+            Assert.True(Player.Trans.position.z > 20);
+            Assert.Equal(0f, Player.Trans.position.y, 3);
+
+            Game.Pause(true);
+            Game.RestartGame();
+            Seconds(3);
+            Assert.InRange(Player.Trans.position.z - Scene.Cam.transform.position.z, 0, 10);
         }
 
         [Fact]

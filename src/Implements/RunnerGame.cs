@@ -39,5 +39,13 @@ namespace Cyvezo.InfiniteRunner.Implements
                 return mObjectManager;
             }
         }
+
+        /// <summary>
+        /// Lays the respawn section under the revived runner.
+        /// </summary>
+        protected override void onRevive()
+        {
+            SceneManager.GetInstance().GeneratorDieScene();
+        }
     }
 }

@@ -430,6 +430,7 @@ namespace Cyvezo.InfiniteRunner.Player
 
         void IGameListener.OnGameRevive()
         {
+            mAnimation.Run();
         }
 
         void IGameListener.OnGamePause(bool pause)
