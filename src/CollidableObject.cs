@@ -152,8 +152,8 @@ namespace Cyvezo.InfiniteRunner
             if (onTriggerEnter(playerCollider, trigger, contactPosition))
                 mHasCollision = true;
 
-            // Monsters give no score; everything else gives its score on every qualifying contact.
-            if(ColliderType != ColliderType.Monster)
+            // Monsters give no score; everything else gives its score once, on an accepted contact.
+            if(mHasCollision && ColliderType != ColliderType.Monster)
                 Game.Service.AddCollected(PowerUpOperateType.ScroeAddtion, Score);
         }
         //该方法在TriggerEnter执行后，完成碰撞后设置其行为或者调用触发器监听事件

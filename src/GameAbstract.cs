@@ -101,10 +101,13 @@ namespace Cyvezo.InfiniteRunner
         }
 
         /// <summary>
-        /// Call this only once. The listener list is nulled here, so a second call throws.
+        /// Call this only once. The listener list is nulled here, so a second call throws. A game
+        /// refused at construction has nothing to dispose.
         /// </summary>
         public void Dispose()
         {
+            if (mInitFailed)
+                return;
             onDispose();
             mActive = false;
             MainThread.Instance.OnDoApplicationPause -= this.OnDoApplicationPause;
@@ -402,7 +405,9 @@ namespace Cyvezo.InfiniteRunner
         private IEnumerator waitForFrameGameOver()
         {
             yield return new WaitForEndOfFrame();
-            GameOver(false);
+            // A game disposed in the meantime has no listeners left to tell.
+            if (mListenerList != null)
+                GameOver(false);
         }
 
         /// <summary>

@@ -24,6 +24,7 @@ namespace Cyvezo.InfiniteRunner
 
         protected override void _Awake()
         {
+            base._Awake();
             // A null or empty list logs an error and returns, leaving the caches unallocated.
             if (platforms == null || platforms.Count == 0)
             {
@@ -78,6 +79,9 @@ namespace Cyvezo.InfiniteRunner
             for (int i = 0; i < platforms.Count; i++)
             {
                 PlatformObject platform = platforms[i];
+                // Each option that can spawn here weighs the same.
+                mObjectCanSpawnCache[i] = platform.CanSpawn(spawnData);
+                mProbabilityCache[i] = 1;
 
                 // Only options flagged as spawnable count toward the total weight.
                 if (!mObjectCanSpawnCache[i]) continue;

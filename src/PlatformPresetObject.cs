@@ -38,7 +38,8 @@ namespace Cyvezo.InfiniteRunner
             else
             {
                 mInstanceCollidableObj = mInstance.GetComponent<CollidableObject>();
-                mInstanceCollidableObj.SetParent(transform);
+                if (mInstanceCollidableObj != null)
+                    mInstanceCollidableObj.SetParent(transform);
             }
         }
 

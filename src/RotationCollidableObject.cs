@@ -76,15 +76,18 @@ namespace Cyvezo.InfiniteRunner
         }
 
         /// <summary>
-        /// Pausing stops only a pending delay; resuming restarts the wait with zero delay, so
-        /// rotation begins at once.
+        /// Pausing stops the rotation and a pending delay; resuming restarts the wait with zero
+        /// delay, so rotation begins at once.
         /// </summary>
         private void GameManager_OnPauseGame(bool paused)
         {
             if (rotationSpeed != 0)
             {
                 if (paused)
+                {
                     StopCoroutine("waitToRotate");
+                    mCanRotate = false;
+                }
                 else
                     StartCoroutine("waitToRotate", 0);
             }

@@ -229,6 +229,13 @@ namespace Cyvezo.InfiniteRunner
             Transform sce = SceneFactory.GetInstance().Spawn(container.SceneID);
             if (sce == null)
             {
+                // Before any scene has spawned there is none to fall back to: the platform is put
+                // away and nothing is laid.
+                if (oldSceneObject == null)
+                {
+                    if (plat != null) plat.GetComponent<PlatformObject>().Deactivate();
+                    return;
+                }
                 sce = SceneFactory.GetInstance().Spawn(oldSceneObject.SceneID);
             }
             else
@@ -306,8 +313,8 @@ namespace Cyvezo.InfiniteRunner
         private void OndiePositionScene(Transform plat, Transform sce)
         {
             SceneObject so = sce.GetComponent<SceneObject>();
-            // Queue has no insert, so it is rebuilt through a list; the platform queue uses the
-            // same index, so the two queues must pair one to one.
+            // Queue has no insert, so it is rebuilt through a list; the new platform goes in after
+            // the platforms of the scenes before the insert, and of scenes already gone.
             List<SceneObject> sceneList = SceneQueue.ToList();
             int index = GetInsertIndex(sceneList);
             sceneList.Insert(index, so);
@@ -322,7 +329,7 @@ namespace Cyvezo.InfiniteRunner
                 PlatformObject plo = plat.GetComponent<PlatformObject>();
                 List<PlatformObject> platformList = PlatformQueue.ToList();
                 PlatformQueue.Clear();
-                platformList.Insert(index, plo);
+                platformList.Insert(platformList.FindAll(p => sceneList.IndexOf(p.transform.parent.GetComponent<SceneObject>()) < index).Count, plo);
                 for (int i = 0; i < platformList.Count; i++)
                 {
                     PlatformQueue.Enqueue(platformList[i]);
@@ -349,9 +356,9 @@ namespace Cyvezo.InfiniteRunner
 
                 if (i == index)
                 {
-                    // The player restarts at the near edge of the inserted platform, with the
-                    // camera 5 units behind.
-                    var platStart = plat.transform.position.z - plat.GetComponent<BoxCollider>().size.z / 2.0f;
+                    // The player restarts at the near edge of the inserted platform (of the scene
+                    // when no platform spawned), with the camera 5 units behind.
+                    var platStart = plat != null ? plat.transform.position.z - plat.GetComponent<BoxCollider>().size.z / 2.0f : Distance;
                     PlayerController player = mGame.CurrentPlayer as PlayerController;
                     if (player != null)
                     {

@@ -54,15 +54,14 @@ namespace Cyvezo.InfiniteRunner
 
 
         /// <summary>
-        /// When isCreate is false, the caller's gameObject carries the source, and a null
-        /// gameObject throws on GetComponent. When it is true, one pooled object per clip is
-        /// reused.
+        /// When isCreate is false and a gameObject is given, that object carries the source.
+        /// Otherwise one pooled object per clip is reused.
         /// </summary>
         public AudioSource GetSource(AudioClip clip, GameObject gameObject, bool isCreate)
         {
             if (clip == null) return null;
             GameObject _object;
-            if (!isCreate)
+            if (!isCreate && gameObject != null)
             {
                 _object = gameObject;
             }

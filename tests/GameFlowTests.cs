@@ -79,6 +79,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ReviveWithoutARespawnPlatformPutsTheRunnerAtTheNewScene()
+        {
+            Build(true, Empty, "... .X. ... ... ... ...");
+            Scene.Entry.difficultyConfig.DiePlatform.PlatformSingeGroup[0].ReferenceID = 99;
+            Activate();
+            RunIntro();
+            RunTo(40);
+            Game.Revive();
+            Assert.True(Game.IsActive);
+            Assert.Equal(30f, Player.Trans.position.z, 3);
+            Assert.Equal(25f, Scene.Cam.transform.position.z, 3);
+        }
+
+        [Fact]
         public void GameOverTellsListenersClearsStreamingAndStopsCounting()
         {
             Start();

@@ -82,6 +82,13 @@ namespace Tests
             Assert.True(Player.Trans.localScale.x > 2);
             Seconds(1.6f);
             Assert.Equal(1f, Player.Trans.localScale.x);
+
+            // Ended before the timed shrink: the end itself shrinks the runner
+            Powerups.Active(PowerUpType.God);
+            Seconds(2);
+            Assert.True(Player.Trans.localScale.x > 1.5f);
+            Powerups.Deactive(PowerUpType.God);
+            Assert.Equal(1f, Player.Trans.localScale.x);
         }
 
         [Fact]

@@ -65,6 +65,11 @@ namespace Tests
             AudioSource source = Assert.Single(pooled.GetComponents<AudioSource>());
             Assert.Equal("coin", source.clip.name);
             Assert.InRange(source.pitch, 1f, 1.25f);
+
+            // With only a clip, the clip gets its pooled source too
+            AudioClip hit = new AudioClip { name = "hit", length = 0.3f };
+            Assert.True(VoiceSourceHelpper.GetInstance().PlayAudioSource(hit).isPlaying);
+            Assert.Equal(2, VoiceSourceHelpper.GetInstance().ClipMap.Count);
         }
 
         [Fact]

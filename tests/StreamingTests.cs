@@ -76,6 +76,19 @@ namespace Tests
         }
 
         [Fact]
+        public void AFirstSectionWhoseSceneIsUnknownIsSkipped()
+        {
+            Build();
+            Scene.Entry.difficultyConfig.DifficultyGroup[0].TemplateGroup[0].PlatformGroup[0].SceneID = 99;
+            Activate();
+            RunIntro();
+            Assert.Empty(Errors);
+            runAndRecord(100);
+            Assert.Equal(new[] { 2, 3, 4, 5 }, mLaid.Values.Take(4));
+            Assert.Equal(0f, Player.Trans.position.y, 3);
+        }
+
+        [Fact]
         public void FirstRunTakesTheGuideFirst()
         {
             Start(false);

@@ -17,7 +17,7 @@ namespace Cyvezo.InfiniteRunner.Implements
 
             // Slot 0 is reserved for music, so at least minAudioSourceCount + 1 sources are
             // required. With minAudioSourceCount = 3, four are needed. On failure the constructor
-            // returns early and leaves mBgAudio and mBGMFader null.
+            // returns early and leaves mBgAudio and mBGMFader null, so no music is played.
             if (AudioSources == null || AudioSources.Length == 0 || AudioSources.Length < mDefaultConfig.minAudioSourceCount + 1)
             {
                 Debug.LogWarning("AudioManager需要 " + (mDefaultConfig.minAudioSourceCount + 1) + " 个AudioSouce预设在节点 "
@@ -67,7 +67,7 @@ namespace Cyvezo.InfiniteRunner.Implements
 
         public void PlayBGM(AudioSource bgm, bool play)
         {
-            if (!AudioSetting)
+            if (!AudioSetting || mBGMFader == null)
                 return;
 
             // Fading out keeps the current clip, and FadeIn is set only after Stop so a running

@@ -60,6 +60,8 @@ namespace Cyvezo.InfiniteRunner.Player.Powerup.Implements
             if (_player == null || mGame == null)
                 return;
             PlayChangeSize(false);
+            // The controller is turned off next, so no Update finishes the shrink.
+            if (isBig) Player.Trans.localScale = Vector3.one;
             mGame.GodMode = false;
             if (_collider != null) _collider.isTrigger = false;
             if (isHaveEffect) _player.SetGodEffect(false);
