@@ -329,7 +329,7 @@ namespace Cyvezo.InfiniteRunner
                 PlatformObject plo = plat.GetComponent<PlatformObject>();
                 List<PlatformObject> platformList = PlatformQueue.ToList();
                 PlatformQueue.Clear();
-                platformList.Insert(platformList.FindAll(p => sceneList.IndexOf(p.transform.parent.GetComponent<SceneObject>()) < index).Count, plo);
+                platformList.Insert(platformList.Count(p => sceneList.IndexOf(p.transform.parent.GetComponent<SceneObject>()) < index), plo);
                 for (int i = 0; i < platformList.Count; i++)
                 {
                     PlatformQueue.Enqueue(platformList[i]);
