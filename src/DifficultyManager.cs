@@ -79,10 +79,10 @@ namespace Cyvezo.InfiniteRunner
         /// <summary>
         /// 初始化
         /// </summary>
-        /// <param name="mConfig"></param>
-        public void Init(Cyvezo.InfiniteRunner.Entity.InfiniteObjectManagerEntity mConfig)
+        /// <param name="config"></param>
+        public void Init(Cyvezo.InfiniteRunner.Entity.InfiniteObjectManagerEntity config)
         {
-            _group = mConfig.difficultyGroup;
+            _group = config.difficultyGroup;
             containers = _group.DifficultyGroup;
             DiePlatform = _group.DiePlatform;
         }

@@ -62,16 +62,16 @@ namespace Cyvezo.InfiniteRunner
             // Prefabs that are null or lack a PlatformObject are logged and skipped.
             for (int i = 0; i < _pool._perPrefabPoolOptions.Count; i++)
             {
-                Transform tempParent = _pool.GetPrefab(i);
-                if (tempParent == null)
+                Transform prefab = _pool.GetPrefab(i);
+                if (prefab == null)
                 {
                     Debug.LogError("this Index ["+i+"]is null in PlatformPool");
                     continue;
                 }
                 else
                 {
-                    PlatformObject go = _pool.GetPrefab(i).GetComponent<PlatformObject>();
-                    if (go == null)
+                    PlatformObject platform = _pool.GetPrefab(i).GetComponent<PlatformObject>();
+                    if (platform == null)
                     {
                         Debug.LogError("this Index ["+i + "]is null in PlatformPool");
                         continue;
@@ -80,9 +80,9 @@ namespace Cyvezo.InfiniteRunner
                     {
                         // When two prefabs share a RealID, the first one wins and later ones are
                         // ignored.
-                        if (!PlatformMap.ContainsKey(go.RealID))
+                        if (!PlatformMap.ContainsKey(platform.RealID))
                         {
-                            PlatformMap.Add(go.RealID, go);
+                            PlatformMap.Add(platform.RealID, platform);
                         }
                     }
                 }

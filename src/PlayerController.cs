@@ -508,13 +508,13 @@ namespace Cyvezo.InfiniteRunner
             }
 
             // 按目标方向整体位移，速度=横向速度*时间
-            float _calZ = (mTargetPos.x - mTrans.position.x) * Mathf.Abs(Mathf.Cos(mTargetRot.eulerAngles.y * Mathf.Deg2Rad));
-            float _calX = (mTargetPos.z - mTrans.position.z) * Mathf.Abs(Mathf.Sin(mTargetRot.eulerAngles.y * Mathf.Deg2Rad));
+            float _calX = (mTargetPos.x - mTrans.position.x) * Mathf.Abs(Mathf.Cos(mTargetRot.eulerAngles.y * Mathf.Deg2Rad));
+            float _calZ = (mTargetPos.z - mTrans.position.z) * Mathf.Abs(Mathf.Sin(mTargetRot.eulerAngles.y * Mathf.Deg2Rad));
             var originalHorizontalSpeed = this.OriginalHorizontalSpeed;
             this.HorizontalSpeed = originalHorizontalSpeed;
             originalHorizontalSpeed *= deltaTime;
-            mCurrentMoveDirection.x += Mathf.Clamp(_calZ, -originalHorizontalSpeed, originalHorizontalSpeed);
-            mCurrentMoveDirection.z += Mathf.Clamp(_calX, -originalHorizontalSpeed, originalHorizontalSpeed);
+            mCurrentMoveDirection.x += Mathf.Clamp(_calX, -originalHorizontalSpeed, originalHorizontalSpeed);
+            mCurrentMoveDirection.z += Mathf.Clamp(_calZ, -originalHorizontalSpeed, originalHorizontalSpeed);
 
             mTrans.position += mCurrentMoveDirection;
             mCamController.AdjustVerticalOffset(mCurrentMoveDirection.y);
@@ -532,9 +532,9 @@ namespace Cyvezo.InfiniteRunner
                 // 从外到内和从内到外移动
                 if (Mathf.Abs((int)mCurrentSlotPos - (int)mTargetSlotPos) == 2)
                 {
-                    bool rightToLeft = (int)mTargetSlotPos > (int)mCurrentSlotPos;
+                    bool leftToRight = (int)mTargetSlotPos > (int)mCurrentSlotPos;
                     // 如果满足过了中线，就认为换道完成
-                    if (rightToLeft)    // left is minus 
+                    if (leftToRight)    // left is minus 
                     {
                         if (mTrans.position.x >= 0 || Mathf.Abs(mTrans.position.x) <= epsillon)
                         {
@@ -959,14 +959,14 @@ namespace Cyvezo.InfiniteRunner
 
             // 如果目标点小于当前点（-1 vs 0) 走过来是要切左的，所以要判断左右是 < >=
             // 如果是左1到右1，那步子太大，我们指定为左
-            bool left = (int)mTargetSlotPos < (int)targetSlot;
+            bool right = (int)mTargetSlotPos < (int)targetSlot;
             if (Mathf.Abs((int)mCurrentSlotPos - (int)targetSlot) == 2)
             {
-                mAnimation.Strafe(left);
+                mAnimation.Strafe(right);
             }
             else
             {
-                mAnimation.Strafe(left);
+                mAnimation.Strafe(right);
             }
 
             // 如果当前道点同于目标道，那么只需要修改目标点就好
@@ -981,8 +981,8 @@ namespace Cyvezo.InfiniteRunner
             mTargetHorizontalPos = (int)mTargetSlotPos * mGenerator.SlotDistance;
             updateTargetPosition(mTargetRot.eulerAngles.y);
 
-            triggerStrafe(left);
-            DispatchGuideEvent(left ? PlayerGuideEvent.Run_Right : PlayerGuideEvent.Run_Left);
+            triggerStrafe(right);
+            DispatchGuideEvent(right ? PlayerGuideEvent.Run_Right : PlayerGuideEvent.Run_Left);
 
         }
 

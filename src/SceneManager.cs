@@ -44,7 +44,7 @@ namespace Cyvezo.InfiniteRunner
         /// </summary>
         public int Distance;
 
-        private PlatformGroupContainer oldSceneObject;
+        private PlatformGroupContainer oldSceneContainer;
         /// <summary>
         /// SpawnDis is how far ahead content is kept; DestoryDis is how far past a scene's far end
         /// the player must be before it is removed.
@@ -183,9 +183,9 @@ namespace Cyvezo.InfiniteRunner
         {
             if (PlatformQueue.Count <= 0 || mPlayerTrans == null) return false;
 
-            PlatformObject so = PlatformQueue.ElementAt(0);
-            if (so == null) return false;
-            bool destory = mPlayerTrans.position.z - (so.transform.position.z + so.Size.z / 2f) > DestoryDis;
+            PlatformObject platform = PlatformQueue.ElementAt(0);
+            if (platform == null) return false;
+            bool destory = mPlayerTrans.position.z - (platform.transform.position.z + platform.Size.z / 2f) > DestoryDis;
             return destory;
         }
 
@@ -208,8 +208,8 @@ namespace Cyvezo.InfiniteRunner
 
             if (PlatformNeedDestory())
             {
-                PlatformObject so = PlatformQueue.Dequeue();
-                so.Deactivate();
+                PlatformObject platform = PlatformQueue.Dequeue();
+                platform.Deactivate();
             }
 
             CheackActiveScene();
@@ -231,16 +231,16 @@ namespace Cyvezo.InfiniteRunner
             {
                 // Before any scene has spawned there is none to fall back to: the platform is put
                 // away and nothing is laid.
-                if (oldSceneObject == null)
+                if (oldSceneContainer == null)
                 {
                     if (plat != null) plat.GetComponent<PlatformObject>().Deactivate();
                     return;
                 }
-                sce = SceneFactory.GetInstance().Spawn(oldSceneObject.SceneID);
+                sce = SceneFactory.GetInstance().Spawn(oldSceneContainer.SceneID);
             }
             else
             {
-                oldSceneObject = container;
+                oldSceneContainer = container;
             }
 
             PositionScene(plat, sce,useActive);
@@ -394,7 +394,7 @@ namespace Cyvezo.InfiniteRunner
         /// <summary>
         /// Starts with an empty handler so the delegate is not null before anyone subscribes.
         /// </summary>
-        private static SceneChangeDelegate sceneChangeEvent = (param0 => { });
+        private static SceneChangeDelegate sceneChangeEvent = (scene => { });
 
         public static event SceneChangeDelegate SceneChangeEvent
         {
@@ -457,10 +457,10 @@ namespace Cyvezo.InfiniteRunner
                 {
                     if (hit.transform.parent.parent != null)
                     {
-                        SceneObject group = hit.transform.parent.parent.GetComponent<SceneObject>();
-                        if (group != null)
+                        SceneObject scene = hit.transform.parent.parent.GetComponent<SceneObject>();
+                        if (scene != null)
                         {
-                            return group;
+                            return scene;
                         }
                     }
                 }

@@ -166,7 +166,7 @@ namespace Cyvezo.InfiniteRunner.Player
 
     public delegate void PlayerGuideDelegate(PlayerGuideEvent guideEvent);
 
-    public delegate void PowerupActiveDelegate(PowerupControllerAbstract scene);
+    public delegate void PowerupActiveDelegate(PowerupControllerAbstract controller);
     //控制外部的相关碰撞器的调度程序
     public delegate void CollidableObjectOnTrigger(CollidableObject obj);
 }

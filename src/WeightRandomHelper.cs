@@ -109,9 +109,9 @@ namespace Cyvezo.InfiniteRunner
                 return ((IComparable)(next.Value)).CompareTo(first.Value);
             });
             map.Clear();
-            foreach (KeyValuePair<T, V> indexMap in myList)
+            foreach (KeyValuePair<T, V> pair in myList)
             {
-                map.Add(indexMap.Key, indexMap.Value);
+                map.Add(pair.Key, pair.Value);
             }
             return map;
         }

@@ -11,9 +11,9 @@ namespace Cyvezo.InfiniteRunner.Implements
         {
             mDefaultConfig = game.DAO.GetDefaultAudioConfig();
 
-            GameObject git = game.Root;
+            GameObject root = game.Root;
 
-            AudioSource[] AudioSources = git.GetComponents<AudioSource>();
+            AudioSource[] AudioSources = root.GetComponents<AudioSource>();
 
             // Slot 0 is reserved for music, so at least minAudioSourceCount + 1 sources are
             // required. With minAudioSourceCount = 3, four are needed. On failure the constructor
@@ -21,7 +21,7 @@ namespace Cyvezo.InfiniteRunner.Implements
             if (AudioSources == null || AudioSources.Length == 0 || AudioSources.Length < mDefaultConfig.minAudioSourceCount + 1)
             {
                 Debug.LogWarning("AudioManager需要 " + (mDefaultConfig.minAudioSourceCount + 1) + " 个AudioSouce预设在节点 "
-                    + git.name + " 上，但" + (AudioSources != null && AudioSources.Length != 0 ? "现在只有" + AudioSources.Length + "个" : "现在一个都没"));
+                    + root.name + " 上，但" + (AudioSources != null && AudioSources.Length != 0 ? "现在只有" + AudioSources.Length + "个" : "现在一个都没"));
 
                 return;
             }

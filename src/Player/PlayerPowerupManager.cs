@@ -165,16 +165,16 @@ namespace Cyvezo.InfiniteRunner.Player
         /// </summary>
         public float GetRideMultiple(PowerUpOperateType powerupType)
         {
-            int a = 1;
+            int multiple = 1;
             for (int i = 0; i < mActivedList.Count; i++)
             {
                 if (mActivedList[i].operateType == powerupType)
                 {
-                    a *= mActivedList[i].Multiple;
+                    multiple *= mActivedList[i].Multiple;
 
                 }
             }
-            return a;
+            return multiple;
         }
 		
 		/// <summary>

@@ -112,19 +112,19 @@ namespace Cyvezo.InfiniteRunner.Player.Powerup.Implements
             ChangeingBig();
         }
         private void ChangeingBig() {
-            Vector3 pos = Player.Trans.localScale;
+            Vector3 scale = Player.Trans.localScale;
             // Moves a fraction of the remaining gap per frame, e.g. gap 2 at speed 6 and delta
             // 0.02 moves 0.24, and snaps to the target within 0.1.
             Vector3 change = (target - Player.Trans.localScale) * Time.deltaTime * speed;
-            if (Mathf.Abs(Vector3.Distance(pos, target))<=0.1f)
+            if (Mathf.Abs(Vector3.Distance(scale, target))<=0.1f)
             {
-                pos = target;
+                scale = target;
                 isChangeing = false;
             }
             else {
-                pos += change;
+                scale += change;
             }
-            Player.Trans.localScale = pos;
+            Player.Trans.localScale = scale;
         }
     }
 
