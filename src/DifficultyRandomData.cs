@@ -13,8 +13,7 @@ namespace Cyvezo.InfiniteRunner
         /// </summary>
         public int RodomSpawn()
         {
-            RandomContainer mRandomContainer = new RandomContainer();
-            return mRandomContainer.Spawn(TemplateGroup);
+            return new RandomContainer().Spawn(TemplateGroup);
         }
 
         public void SetParent(Transform parent) {

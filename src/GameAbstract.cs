@@ -57,10 +57,9 @@ namespace Cyvezo.InfiniteRunner
             mPlayerInput = config.PlayerInput;
 
             mListenerList = new List<IGameListener>();
-            // The camera and input must implement IGameListener. Otherwise null entries are added
-            // and the listener loops throw.
-            mListenerList.Add(mCam as IGameListener);
-            mListenerList.Add(mPlayerInput as IGameListener);
+            // A missing camera or input adds a null entry, and the listener loops throw.
+            mListenerList.Add(mCam);
+            mListenerList.Add(mPlayerInput);
         }
 
         bool mInitFailed;
@@ -381,7 +380,7 @@ namespace Cyvezo.InfiniteRunner
                 Debug.LogError(string.Format("数据库中id={0}的角色prefab不含有PlayerController组件", characterId));
                 return;
             }
-            pc = UnityEngine.Object.Instantiate(pc) as Player.PlayerControllerAbstract;
+            pc = UnityEngine.Object.Instantiate(pc);
 
             mListenerList.Add(pc);
             pc.Init(this);

@@ -13,8 +13,7 @@ namespace Cyvezo.InfiniteRunner
         /// Builds a new RandomContainer on each call and picks an entry from PlatformSingeGroup.
         /// </summary>
         public int RodomSpawn() {
-            RandomContainer container = new RandomContainer();
-            return container.Spawn(PlatformSingeGroup);
+            return new RandomContainer().Spawn(PlatformSingeGroup);
         }
     }
 }

@@ -110,7 +110,7 @@ namespace Cyvezo.InfiniteRunner
                     {
                         // The first pick instantiates the option, aligns it under the group and
                         // stores the group as its start parent.
-                        mPlatformInstances[i] = GameObject.Instantiate(platforms[i]) as PlatformObject;
+                        mPlatformInstances[i] = GameObject.Instantiate(platforms[i]);
                         mPlatformInstances[i].transform.SetParentAndAlign(mTrans, true);
                         mPlatformInstances[i].SetParent(this.transform);
                     }

@@ -13,8 +13,7 @@ namespace Cyvezo.InfiniteRunner
         /// </summary>
         public int Spawn(IRandomData[] datas)
         {
-            IRandomData sigData = WeightRandomHelper.GetInstance().GetRandomSingle(datas.ToList());
-            return sigData.referenceID;
+            return WeightRandomHelper.GetInstance().GetRandomSingle(datas.ToList()).referenceID;
         }
     }
 }

@@ -90,8 +90,7 @@ namespace Cyvezo.InfiniteRunner
             // The copy spawns at the prefab's own position and rotation; callers move it into
             // place. Every spawned copy is handed the pool.
             Transform t = _pool.Spawn(so.transform, so.transform.position, so.transform.rotation);
-            SceneObject temp_so = t.GetComponent<SceneObject>();
-            temp_so.SetPool(_pool);
+            t.GetComponent<SceneObject>().SetPool(_pool);
 
 
             return t;

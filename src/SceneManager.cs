@@ -134,8 +134,7 @@ namespace Cyvezo.InfiniteRunner
             // StartGame sets mPlayerTrans.
             if (mPlayerTrans == null) return true;
             // E.g. Distance 600 and player z 320 leaves 280 ≤ 300, so another scene is spawned.
-            bool need = (Distance - mPlayerTrans.position.z <= SpawnDis);
-            return need;
+            return Distance - mPlayerTrans.position.z <= SpawnDis;
         }
 
         private Queue<Transform> CacheSceneQueue = new Queue<Transform>();
@@ -152,8 +151,7 @@ namespace Cyvezo.InfiniteRunner
             float distance = t.position.z - mPlayerTrans.position.z;
             if (distance < SpawnDis)
             {
-                Transform temp = CacheSceneQueue.Dequeue();
-                temp.gameObject.SetActive(true);
+                CacheSceneQueue.Dequeue().gameObject.SetActive(true);
             }
         }
 
@@ -170,8 +168,7 @@ namespace Cyvezo.InfiniteRunner
             if (so == null) return false;
             // E.g. a scene centred at 100 and 60 long ends at 130; it is removed once player z >
             // 180.
-            bool destory = mPlayerTrans.position.z - (so.transform.position.z + so.Size.z / 2f) > DestoryDis;
-            return destory;
+            return mPlayerTrans.position.z - (so.transform.position.z + so.Size.z / 2f) > DestoryDis;
         }
 
 
@@ -185,8 +182,7 @@ namespace Cyvezo.InfiniteRunner
 
             PlatformObject platform = PlatformQueue.ElementAt(0);
             if (platform == null) return false;
-            bool destory = mPlayerTrans.position.z - (platform.transform.position.z + platform.Size.z / 2f) > DestoryDis;
-            return destory;
+            return mPlayerTrans.position.z - (platform.transform.position.z + platform.Size.z / 2f) > DestoryDis;
         }
 
         #endregion

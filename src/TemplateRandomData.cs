@@ -17,8 +17,7 @@ namespace Cyvezo.InfiniteRunner
         /// </summary>
         public int RodomSpawn()
         {
-            RandomContainer Rc = new RandomContainer();
-            return Rc.Spawn(PlatformGroup);
+            return new RandomContainer().Spawn(PlatformGroup);
         }
     }
 }

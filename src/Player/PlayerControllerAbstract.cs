@@ -256,8 +256,8 @@ namespace Cyvezo.InfiniteRunner.Player
                 if(GodEffect!=null) {
                     // The effect is created once, parented here and hidden until SetGodEffect
                     // turns it on.
-                    _godEffect = Instantiate(GodEffect.gameObject) as GameObject;
-                    _godEffect.gameObject.SetActive(false);
+                    _godEffect = Instantiate(GodEffect);
+                    _godEffect.SetActive(false);
                     _godEffect.transform.parent = this.transform;
                     _godEffect.transform.localPosition = GodEffectOffset;
                 }

@@ -132,7 +132,7 @@ namespace Cyvezo.InfiniteRunner.Player
                 // Types with no prefab are ignored silently.
                 if (item == null)
                     return;
-                var eff = Object.Instantiate(Get(powerupType)) as GameObject;
+                var eff = Object.Instantiate(item);
                 controller = eff.GetComponent<PowerupControllerAbstract>();
                 controller.Trans.parent = mControllersRoot;
                 controller.Trans.localPosition = Vector3.zero;
