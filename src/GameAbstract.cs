@@ -390,7 +390,7 @@ namespace Cyvezo.InfiniteRunner
                 OnPlayerSpawn(mPlayer);
 
             // Start buff ids 0-11 are cast to PowerUpType and activated; other ids are ignored.
-            if (startBuffId < 12 && startBuffId >= 0)
+            if (startBuffId < (int)Entity.PowerUpType._num && startBuffId >= 0)
             {
                 PlayerPowerupManager.GetInstance().Active((Entity.PowerUpType)startBuffId);
             }

@@ -939,7 +939,7 @@ namespace Cyvezo.InfiniteRunner
         {
             // The lane index is clamped to the range -1 to 1, so steering past an edge lane gives
             // the same lane and the call below returns early.
-            SlotPosition tmpSlotPos = (SlotPosition)Mathf.Clamp((int)mTargetSlotPos + (right ? 1 : -1), -1, 1);
+            SlotPosition tmpSlotPos = (SlotPosition)Mathf.Clamp((int)mTargetSlotPos + (right ? 1 : -1), (int)SlotPosition.Left, (int)SlotPosition.Right);
             ChangeSlot(tmpSlotPos);
         }
         /// <summary>
