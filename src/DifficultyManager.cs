@@ -145,9 +145,9 @@ namespace Cyvezo.InfiniteRunner
         {
             // Returns null, and so no template, when the level has no DifficultyRandomData
             // component.
-            DifficultyRandomData mContainer = containers[difficulty].GetComponent<DifficultyRandomData>();
-            if (mContainer == null) return null;
-            return mContainer.GetTemplate();
+            DifficultyRandomData container = containers[difficulty].GetComponent<DifficultyRandomData>();
+            if (container == null) return null;
+            return container.GetTemplate();
         }
 
         /// <summary>
@@ -156,9 +156,9 @@ namespace Cyvezo.InfiniteRunner
         /// <returns></returns>
         public TemplateRandomData GetGuideTemplate()
         {
-            DifficultyRandomData mContainer = _group.GuideDifficulty.GetComponent<DifficultyRandomData>();
-            if (mContainer == null) return null;
-            return mContainer.GetTemplate();
+            DifficultyRandomData container = _group.GuideDifficulty.GetComponent<DifficultyRandomData>();
+            if (container == null) return null;
+            return container.GetTemplate();
         }
 
         /// <summary>
@@ -171,7 +171,7 @@ namespace Cyvezo.InfiniteRunner
             // Returns null when no template is cached yet, leaving it to the caller to handle.
             if (GroupIndex < 0 || GroupIndex >= cacheGroups.Length) return null;
 
-            PlatformGroupContainer mReusul = cacheGroups[GroupIndex];
+            PlatformGroupContainer result = cacheGroups[GroupIndex];
             GroupIndex++;
             // 如果GroupIndex已经是数组长度了
             if (GroupIndex == cacheGroups.Length)
@@ -181,7 +181,7 @@ namespace Cyvezo.InfiniteRunner
                 GroupIndex = 0;
                 refreashSceneByGuide = false;
             }
-            return mReusul;
+            return result;
         }
 
 

@@ -26,17 +26,17 @@ namespace Cyvezo.InfiniteRunner
         /// <returns></returns>
         public TemplateRandomData GetTemplate()
         {
-            TemplateRandomData mResult=null;
-            int mResultId = RodomSpawn();
+            TemplateRandomData result=null;
+            int resultId = RodomSpawn();
 
             // If several templates share the ID, the last one wins; if none match, the result is
             // null.
             for (int i = 0; i < TemplateGroup.Length; i++)
             {
-                if (TemplateGroup[i].ReferenceID == mResultId)
-                    mResult = TemplateGroup[i];
+                if (TemplateGroup[i].ReferenceID == resultId)
+                    result = TemplateGroup[i];
             }
-            return mResult;
+            return result;
         }
     }
 }

@@ -299,10 +299,10 @@ namespace Cyvezo.InfiniteRunner
         /// </summary>
         public void GeneratorDieScene()
         {
-            int p = DifficultyManager.GetInstance().GetDiePlatform().RodomSpawn();
-            Transform plat = PlatformFactory.GetInstance().Spawn(p);
-            int s = DifficultyManager.GetInstance().GetDiePlatform().SceneID;
-            Transform sce = SceneFactory.GetInstance().Spawn(s);
+            int platformId = DifficultyManager.GetInstance().GetDiePlatform().RodomSpawn();
+            Transform plat = PlatformFactory.GetInstance().Spawn(platformId);
+            int sceneId = DifficultyManager.GetInstance().GetDiePlatform().SceneID;
+            Transform sce = SceneFactory.GetInstance().Spawn(sceneId);
             OndiePositionScene(plat, sce);
         }
 
