@@ -70,7 +70,7 @@ namespace Cyvezo.InfiniteRunner
                 }
                 else
                 {
-                    PlatformObject platform = _pool.GetPrefab(i).GetComponent<PlatformObject>();
+                    PlatformObject platform = prefab.GetComponent<PlatformObject>();
                     if (platform == null)
                     {
                         Debug.LogError("this Index ["+i + "]is null in PlatformPool");
